@@ -566,23 +566,32 @@ namespace FenleTro
                         AIprocess.StandardOutput.Read(processFeedBack, 0, 10);
                     }
 
-                    // Sent as e.g. "e2e4." and flushed so the engine sees it at once.
-                    AIprocess.StandardInput.WriteLine(sbPositon.ToString() + ".");
-                    AIprocess.StandardInput.Flush();
+                    try
+                    {
+                        // Sent as e.g. "e2e4." and flushed so the engine sees it at once.
+                        AIprocess.StandardInput.WriteLine(sbPositon.ToString() + ".");
+                        AIprocess.StandardInput.Flush();
+                    }
+                    catch (System.IO.IOException)
+                    {
+                        // The engine has exited: the read below finds no answer.
+                    }
 
                     processFeedBack = new char[12];
                     int k = 0;
+                    // Characters read so far; a read of none means the engine has exited.
+                    int read = 0, count = 1;
 
-                    // Feed back for move piece
-                    while (processFeedBack[2] == 0)
+                    // Feed back for move piece, read on after a reply that comes in pieces
+                    while (processFeedBack[2] == 0 && count > 0)
                     {
                         if (k == 1000000)
                         {
                             MessageBox.Show("Error!");
                         }
 
-                        processFeedBack = new char[12];
-                        AIprocess.StandardOutput.Read(processFeedBack, 0, 12);
+                        count = AIprocess.StandardOutput.Read(processFeedBack, read, 12 - read);
+                        read += count;
                         k++;
                     }
 
@@ -613,8 +622,9 @@ namespace FenleTro
                         }
                         catch
                         {
-                            // On a reply that does not parse, the board keeps the position from
-                            // before the drag; neither move is drawn.
+                            // On a reply that does not parse, or none from an engine that has
+                            // exited, the board keeps the position from before the drag; neither
+                            // move is drawn.
                             MessageBox.Show("Error!");
                             ApplyCell(movinCell);
                             return;

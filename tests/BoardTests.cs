@@ -142,6 +142,15 @@ namespace FenleTro.Tests
 
             Assert.True(engine.WaitForExit(5000));
             board.CloseProcess();
+
+            // With no engine left, a drop shows "Error!" and puts the piece back.
+            Timer closer = new Timer { Interval = 200 };
+            closer.Tick += (sender, e) => Application.OpenForms[Application.OpenForms.Count - 1].Close();
+            closer.Start();
+            picture.Drag("e2", "e4");
+            closer.Dispose();
+            Assert.Equal('W', Mark("e2"));
+            Assert.Equal('.', Mark("e4"));
         }
     }
 }
