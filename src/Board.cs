@@ -379,15 +379,23 @@ namespace FenleTro
             int tmpX = (int)(cell.CoordX) - 1;
             int tmpY = cell.CoordY - 1;
 
-            // Square first, then the piece over it, so the piece stays visible.
-            tempG.DrawImage((Bitmap)Resources.ResourceManager.GetObject(squareName), tmpX * 50 + 2, tmpY * 50 + 2, 46, 46);
+            // Square first, then the piece over it, so the piece stays visible. Each bitmap is
+            // loaded anew, so it is disposed once drawn.
+            using (Bitmap squareBitmap = (Bitmap)Resources.ResourceManager.GetObject(squareName))
+                tempG.DrawImage(squareBitmap, tmpX * 50 + 2, tmpY * 50 + 2, 46, 46);
             if (pieceName != "None")
             {
-                tempG.DrawImage((Bitmap)Resources.ResourceManager.GetObject(pieceName), tmpX * 50 + 2, tmpY * 50 + 2, 46, 46);
+                using (Bitmap pieceBitmap = (Bitmap)Resources.ResourceManager.GetObject(pieceName))
+                    tempG.DrawImage(pieceBitmap, tmpX * 50 + 2, tmpY * 50 + 2, 46, 46);
             }
+            tempG.Dispose();
 
-            // Puts the base bitmap back on screen, replacing any clone shown while dragging.
+            // Puts the base bitmap back on screen, replacing and disposing any clone shown while
+            // dragging.
+            Image shown = picture.Image;
             picture.Image = image;
+            if (shown != null && shown != image)
+                shown.Dispose();
         }
 
         /// <summary>
@@ -501,8 +509,15 @@ namespace FenleTro
             Graphics g = Graphics.FromImage(tempImage);
 
             // Offset 20 puts the cursor near the middle of the 46-pixel piece.
-            g.DrawImage((Bitmap)Resources.ResourceManager.GetObject(GetPieceName(movinCell.Piece)), x - 20, y - 20, 46, 46);
+            using (Bitmap pieceBitmap = (Bitmap)Resources.ResourceManager.GetObject(GetPieceName(movinCell.Piece)))
+                g.DrawImage(pieceBitmap, x - 20, y - 20, 46, 46);
+            g.Dispose();
+
+            // The clone shown before this one is disposed once it is replaced.
+            Image shown = picture.Image;
             picture.Image = tempImage;
+            if (shown != image)
+                shown.Dispose();
         }
 
         /// <summary>
@@ -539,6 +554,7 @@ namespace FenleTro
 
                 Bitmap tmpBitmap = image;
                 Graphics g = Graphics.FromImage(tmpBitmap);
+                g.Dispose();
 
                 // Get current cell
                 BoardCell targetCell = GetCell(targetX + 1, targetY + 1);

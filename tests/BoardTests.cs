@@ -22,7 +22,13 @@ namespace FenleTro.Tests
                 Point start = Center(from), end = Center(to);
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, start.X, start.Y, 0));
                 OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, (start.X + end.X) / 2, (start.Y + end.Y) / 2, 0));
+                Image shown = Image;
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, end.X, end.Y, 0));
+                // Each picture shown while dragging is disposed once another replaces it.
+                Assert.Throws<ArgumentException>(() => shown.Width);
+                shown = Image;
                 OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, end.X, end.Y, 0));
+                Assert.Throws<ArgumentException>(() => shown.Width);
             }
         }
 
