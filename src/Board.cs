@@ -457,7 +457,25 @@ namespace FenleTro
             // destination piece is simply overwritten, which is how a capture shows.
             if (source != null && dest != null && source != dest)
             {
+                // Castling: a king that goes two files takes the rook from that side's corner to
+                // the cell it crossed.
+                if ((source.Piece == Pieces.WKing || source.Piece == Pieces.BKing) && Math.Abs(dsX - sqX) == 2)
+                    MovePiece((dsX > sqX ? "h" : "a") + sqY1 + (dsX > sqX ? "f" : "d") + sqY1);
+
+                // En passant: a pawn that moves across onto an empty cell takes the pawn beside it.
+                if ((source.Piece == Pieces.WPown || source.Piece == Pieces.BPown) && sqX != dsX && dest.Piece == Pieces.None)
+                {
+                    BoardCell passed = GetCell((int)dsX, sqY1);
+                    passed.Piece = Pieces.None;
+                    ApplyCell(passed);
+                }
+
                 dest.Piece = source.Piece;
+                // Promotion: a pawn that reaches the far row becomes a queen.
+                if (source.Piece == Pieces.WPown && dsY1 == 1)
+                    dest.Piece = Pieces.WQueen;
+                if (source.Piece == Pieces.BPown && dsY1 == 8)
+                    dest.Piece = Pieces.BQueen;
                 source.Piece = Pieces.None;
                 ApplyCell(dest);
                 ApplyCell(source);

@@ -136,6 +136,22 @@ namespace FenleTro.Tests
 
             board.MovePiece("a8a8");
             Assert.Equal('W', Mark("a1"));
+
+            // Black castles long: the rook leaves a8 for d8 and e8 is left empty.
+            board.MovePiece("e1c1");
+            Assert.Equal(".BBB.BBB", Ranks()[0]);
+
+            // En passant: f5 takes g5 on its way to g6.
+            board.MovePiece("f7f4");
+            board.MovePiece("g2g4");
+            board.MovePiece("f4g3");
+            Assert.Equal('W', Mark("g6"));
+            Assert.Equal('.', Mark("g5"));
+
+            // Promotion: the white pawn on h2 that reaches h8 becomes a queen.
+            board.MovePiece("h7h1");
+            MethodInfo getCell = typeof(Board).GetMethod("GetCell", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal(Pieces.WQueen, ((BoardCell)getCell.Invoke(board, new object[] { 8, 1 })).Piece);
         }
 
         [Fact]
