@@ -22,11 +22,11 @@ namespace FenleTro
         /// this.
         /// </summary>
         private int processId = 0;
-        // Whether the move is illeagl
+        // Whether the move is illegal
         private bool illegalMove = false;
         private Process AIprocess = new Process();
         // Current cell that is moving
-        private BoardCell movinCell = new BoardCell();
+        private BoardCell movingCell = new BoardCell();
 
         private PictureBox picture;
         // Whether if selecting a cell
@@ -91,11 +91,11 @@ namespace FenleTro
                     // Init Pawn in each row.
                     if (col == 2)
                     {
-                        tmpBoardCell.Piece = Pieces.BPown;
+                        tmpBoardCell.Piece = Pieces.BPawn;
                     }
                     if (col == 7)
                     {
-                        tmpBoardCell.Piece = Pieces.WPown;
+                        tmpBoardCell.Piece = Pieces.WPawn;
                     }
 
                     // Init the black pieces
@@ -266,7 +266,7 @@ namespace FenleTro
 
             switch (p)
             {
-                case Pieces.WPown:
+                case Pieces.WPawn:
                     {
                         name = "WPawn";
                         break;
@@ -296,7 +296,7 @@ namespace FenleTro
                         name = "WQueen";
                         break;
                     }
-                case Pieces.BPown:
+                case Pieces.BPawn:
                     {
                         name = "BPawn";
                         break;
@@ -433,13 +433,13 @@ namespace FenleTro
         /// Moves the piece.
         /// </summary>
         /// <param name="positions">The positions.</param>
-        /// <exception cref="System.ArgumentNullException">opsitions</exception>
+        /// <exception cref="System.ArgumentNullException">positions</exception>
         public void MovePiece(string positions)
         {
             // Expects four characters: file letter, screen row, file letter, screen row, in board
             // rows rather than engine ranks. Shorter text throws from Substring and a non-digit
             // row throws from int.Parse.
-            if (string.IsNullOrEmpty(positions)) throw new System.ArgumentNullException("opsitions");
+            if (string.IsNullOrEmpty(positions)) throw new System.ArgumentNullException("positions");
 
             string sqY = positions.Substring(0, 2);
 
@@ -463,7 +463,7 @@ namespace FenleTro
                     MovePiece((dsX > sqX ? "h" : "a") + sqY1 + (dsX > sqX ? "f" : "d") + sqY1);
 
                 // En passant: a pawn that moves across onto an empty cell takes the pawn beside it.
-                if ((source.Piece == Pieces.WPown || source.Piece == Pieces.BPown) && sqX != dsX && dest.Piece == Pieces.None)
+                if ((source.Piece == Pieces.WPawn || source.Piece == Pieces.BPawn) && sqX != dsX && dest.Piece == Pieces.None)
                 {
                     BoardCell passed = GetCell((int)dsX, sqY1);
                     passed.Piece = Pieces.None;
@@ -472,9 +472,9 @@ namespace FenleTro
 
                 dest.Piece = source.Piece;
                 // Promotion: a pawn that reaches the far row becomes a queen.
-                if (source.Piece == Pieces.WPown && dsY1 == 1)
+                if (source.Piece == Pieces.WPawn && dsY1 == 1)
                     dest.Piece = Pieces.WQueen;
-                if (source.Piece == Pieces.BPown && dsY1 == 8)
+                if (source.Piece == Pieces.BPawn && dsY1 == 8)
                     dest.Piece = Pieces.BQueen;
                 source.Piece = Pieces.None;
                 ApplyCell(dest);
@@ -495,20 +495,20 @@ namespace FenleTro
 
             if (x >= 0 && x <= 8 && y >= 0 && y <= 8)
             {
-                movinCell = GetCell(x, y);
+                movingCell = GetCell(x, y);
 
-                if (movinCell.Piece != Pieces.None)
+                if (movingCell.Piece != Pieces.None)
                 {
                     dragging = true;
-                    // The blank copy erases the piece from the base bitmap while movinCell keeps
-                    // its Piece, so ApplyCell(movinCell) can later restore it.
+                    // The blank copy erases the piece from the base bitmap while movingCell keeps
+                    // its Piece, so ApplyCell(movingCell) can later restore it.
                     BoardCell cell = new BoardCell();
-                    cell.CoordX = movinCell.CoordX;
-                    cell.CoordY = movinCell.CoordY;
-                    cell.Square = movinCell.Square;
+                    cell.CoordX = movingCell.CoordX;
+                    cell.CoordY = movingCell.CoordY;
+                    cell.Square = movingCell.Square;
                     cell.Piece = Pieces.None;
                     ApplyCell(cell);
-                    DrawPieceOnBoard(movinCell.Piece, e.X, e.Y);
+                    DrawPieceOnBoard(movingCell.Piece, e.X, e.Y);
                 }
             }
         }
@@ -527,7 +527,7 @@ namespace FenleTro
             Graphics g = Graphics.FromImage(tempImage);
 
             // Offset 20 puts the cursor near the middle of the 46-pixel piece.
-            using (Bitmap pieceBitmap = (Bitmap)Resources.ResourceManager.GetObject(GetPieceName(movinCell.Piece)))
+            using (Bitmap pieceBitmap = (Bitmap)Resources.ResourceManager.GetObject(GetPieceName(movingCell.Piece)))
                 g.DrawImage(pieceBitmap, x - 20, y - 20, 46, 46);
             g.Dispose();
 
@@ -549,7 +549,7 @@ namespace FenleTro
             {
                 int x = e.X;
                 int y = e.Y;
-                DrawPieceOnBoard(movinCell.Piece, x, y);
+                DrawPieceOnBoard(movingCell.Piece, x, y);
             }
         }
 
@@ -579,15 +579,15 @@ namespace FenleTro
 
                 // Dropping outside the board or on the starting cell falls to the else branch,
                 // which restores the piece.
-                if (movinCell != null && targetCell != null && movinCell != targetCell)
+                if (movingCell != null && targetCell != null && movingCell != targetCell)
                 {
-                    StringBuilder sbPositon = new StringBuilder();
+                    StringBuilder sbMove = new StringBuilder();
                     // Appending the enum writes its name, the file letter. Ranks flip for the
                     // engine: screen row 7 on file e becomes e2, so a pawn push reads e2e4.
-                    sbPositon.Append(movinCell.CoordX);
-                    sbPositon.Append(9 - movinCell.CoordY);
-                    sbPositon.Append(targetCell.CoordX);
-                    sbPositon.Append(9 - targetCell.CoordY);
+                    sbMove.Append(movingCell.CoordX);
+                    sbMove.Append(9 - movingCell.CoordY);
+                    sbMove.Append(targetCell.CoordX);
+                    sbMove.Append(9 - targetCell.CoordY);
 
                     char[] processFeedBack = new char[12];
 
@@ -603,7 +603,7 @@ namespace FenleTro
                     try
                     {
                         // Sent as e.g. "e2e4." and flushed so the engine sees it at once.
-                        AIprocess.StandardInput.WriteLine(sbPositon.ToString() + ".");
+                        AIprocess.StandardInput.WriteLine(sbMove.ToString() + ".");
                         AIprocess.StandardInput.Flush();
                     }
                     catch (System.IO.IOException)
@@ -635,7 +635,7 @@ namespace FenleTro
                     // move skip the discard read.
                     if (feedBack.ToString().Contains("Illegal Move"))
                     {
-                        ApplyCell(movinCell);
+                        ApplyCell(movingCell);
                         illegalMove = true;
                     }
                     else
@@ -660,20 +660,20 @@ namespace FenleTro
                             // exited, the board keeps the position from before the drag; neither
                             // move is drawn.
                             MessageBox.Show("Error!");
-                            ApplyCell(movinCell);
+                            ApplyCell(movingCell);
                             return;
                         }
 
                         // Player's move in screen rows, no flip. It is applied before the reply so
                         // a reply that captures the just-moved piece lands on the updated board.
-                        string pos = movinCell.CoordX + movinCell.CoordY.ToString() + targetCell.CoordX + targetCell.CoordY.ToString();
+                        string pos = movingCell.CoordX + movingCell.CoordY.ToString() + targetCell.CoordX + targetCell.CoordY.ToString();
                         MovePiece(pos);
                         MovePiece(feedBack.ToString());
                     }
                 }
                 else
                 {
-                    ApplyCell(movinCell);
+                    ApplyCell(movingCell);
                 }
             }
         }

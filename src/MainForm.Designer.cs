@@ -51,7 +51,7 @@ namespace FenleTro
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.SizableToolWindow;
 			this.Name = "MainForm";
 			this.Text = "NORMELOR Chess";
-			this.Load += new System.EventHandler(this.Form1_Load);
+			this.Load += new System.EventHandler(this.MainForm_Load);
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
 			((System.ComponentModel.ISupportInitialize)(this.PictureBoxBoard)).EndInit();
 			this.ResumeLayout(false);

@@ -17,7 +17,7 @@ namespace FenleTro
 
         #endregion
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void MainForm_Load(object sender, EventArgs e)
         {
             // Picture must be set before InitTable, which draws into it and hooks its mouse
             // events.

@@ -5,13 +5,13 @@ namespace FenleTro
     /// </summary>
     enum Pieces
     {
-        WPown = 1,
+        WPawn = 1,
         WRook = 2,
         WBishop = 3,
         WKnight = 4,
         WKing = 5,
         WQueen = 6,
-        BPown = 7,
+        BPawn = 7,
         BRook = 8,
         BBishop = 9,
         BKnight = 10,
