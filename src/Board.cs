@@ -63,22 +63,21 @@ namespace FenleTro
             image = new Bitmap(400, 400);
             Graphics g = Graphics.FromImage(image);
 
-            for (int row = 1; row < 9; row++)
+            for (int file = 1; file < 9; file++)
             {
-                for (int col = 1; col < 9; col++)
+                for (int row = 1; row < 9; row++)
                 {
                     BoardCell tmpBoardCell = new BoardCell();
-                    // row walks the files a..h and col the screen rows from the top, so col 8 is
-                    // rank 1 in engine terms.
-                    tmpBoardCell.CoordX = (XCoordinates)row;
-                    tmpBoardCell.CoordY = col;
+                    // row counts the screen rows from the top, so row 8 is rank 1 in engine terms.
+                    tmpBoardCell.CoordX = (XCoordinates)file;
+                    tmpBoardCell.CoordY = row;
                     tmpBoardCell.Piece = Pieces.None;
 
                     Pieces currentCellPiece = Pieces.None;
                     Squares currentCellSquare = Squares.WhiteSquare;
 
-                    // Parity rule: a1 is row 1, col 8, sum 9, so it is a dark square.
-                    if ((row + col) % 2 == 0)
+                    // Parity rule: a1 is file 1, row 8, sum 9, so it is a dark square.
+                    if ((file + row) % 2 == 0)
                     {
                         currentCellSquare = Squares.WhiteSquare;
                     }
@@ -89,21 +88,21 @@ namespace FenleTro
 
                     tmpBoardCell.Square = currentCellSquare;
                     // Init Pawn in each row.
-                    if (col == 2)
+                    if (row == 2)
                     {
                         tmpBoardCell.Piece = Pieces.BPawn;
                     }
-                    if (col == 7)
+                    if (row == 7)
                     {
                         tmpBoardCell.Piece = Pieces.WPawn;
                     }
 
                     // Init the black pieces
-                    if (col == 1)
+                    if (row == 1)
                     {
-                        // col 1 is the top row, so black sits at the top and white at the bottom,
-                        // each king on file e (row 5).
-                        switch (row)
+                        // row 1 is the top row, so black sits at the top and white at the bottom,
+                        // each king on file e (5).
+                        switch (file)
                         {
                             case 1:
                                 {
@@ -151,9 +150,9 @@ namespace FenleTro
                     }
 
                     // Init the white pieces
-                    if (col == 8)
+                    if (row == 8)
                     {
-                        switch (row)
+                        switch (file)
                         {
                             case 1:
                                 {
