@@ -61,7 +61,6 @@ namespace FenleTro
             // the mouse handlers again and starts another engine. The bitmap size matches the 8 x
             // 50 pixel grid.
             image = new Bitmap(400, 400);
-            Graphics g = Graphics.FromImage(image);
 
             for (int file = 1; file < 9; file++)
             {
@@ -375,7 +374,7 @@ namespace FenleTro
 
             // Cells are 50 pixels apart and drawn 46 pixels wide at a 2-pixel inset. Example: file
             // e (5), row 8 gives the top-left corner at (202, 352).
-            int tmpX = (int)(cell.CoordX) - 1;
+            int tmpX = (int)cell.CoordX - 1;
             int tmpY = cell.CoordY - 1;
 
             // Square first, then the piece over it, so the piece stays visible. Each bitmap is
@@ -440,17 +439,13 @@ namespace FenleTro
             // row throws from int.Parse.
             if (string.IsNullOrEmpty(positions)) throw new System.ArgumentNullException("positions");
 
-            string sqY = positions.Substring(0, 2);
-
-            string dsY = positions.Substring(2, 2);
-
             XCoordinates sqX = GetXCoordinate(positions.Substring(0, 1));
-            int sqY1 = int.Parse(positions.Substring(1, 1));
+            int sqY = int.Parse(positions.Substring(1, 1));
             XCoordinates dsX = GetXCoordinate(positions.Substring(2, 1));
-            int dsY1 = int.Parse(positions.Substring(3, 1));
+            int dsY = int.Parse(positions.Substring(3, 1));
 
-            BoardCell source = GetCell((int)sqX, sqY1);
-            BoardCell dest = GetCell((int)dsX, dsY1);
+            BoardCell source = GetCell((int)sqX, sqY);
+            BoardCell dest = GetCell((int)dsX, dsY);
 
             // Same source and destination would copy the piece and then clear it, erasing it. A
             // destination piece is simply overwritten, which is how a capture shows.
@@ -459,21 +454,21 @@ namespace FenleTro
                 // Castling: a king that goes two files takes the rook from that side's corner to
                 // the cell it crossed.
                 if ((source.Piece == Pieces.WKing || source.Piece == Pieces.BKing) && Math.Abs(dsX - sqX) == 2)
-                    MovePiece((dsX > sqX ? "h" : "a") + sqY1 + (dsX > sqX ? "f" : "d") + sqY1);
+                    MovePiece((dsX > sqX ? "h" : "a") + sqY + (dsX > sqX ? "f" : "d") + sqY);
 
                 // En passant: a pawn that moves across onto an empty cell takes the pawn beside it.
                 if ((source.Piece == Pieces.WPawn || source.Piece == Pieces.BPawn) && sqX != dsX && dest.Piece == Pieces.None)
                 {
-                    BoardCell passed = GetCell((int)dsX, sqY1);
+                    BoardCell passed = GetCell((int)dsX, sqY);
                     passed.Piece = Pieces.None;
                     ApplyCell(passed);
                 }
 
                 dest.Piece = source.Piece;
                 // Promotion: a pawn that reaches the far row becomes a queen.
-                if (source.Piece == Pieces.WPawn && dsY1 == 1)
+                if (source.Piece == Pieces.WPawn && dsY == 1)
                     dest.Piece = Pieces.WQueen;
-                if (source.Piece == Pieces.BPawn && dsY1 == 8)
+                if (source.Piece == Pieces.BPawn && dsY == 8)
                     dest.Piece = Pieces.BQueen;
                 source.Piece = Pieces.None;
                 ApplyCell(dest);
@@ -526,7 +521,7 @@ namespace FenleTro
             Graphics g = Graphics.FromImage(tempImage);
 
             // Offset 20 puts the cursor near the middle of the 46-pixel piece.
-            using (Bitmap pieceBitmap = (Bitmap)Resources.ResourceManager.GetObject(GetPieceName(movingCell.Piece)))
+            using (Bitmap pieceBitmap = (Bitmap)Resources.ResourceManager.GetObject(GetPieceName(piece)))
                 g.DrawImage(pieceBitmap, x - 20, y - 20, 46, 46);
             g.Dispose();
 
@@ -546,9 +541,7 @@ namespace FenleTro
         {
             if (dragging)
             {
-                int x = e.X;
-                int y = e.Y;
-                DrawPieceOnBoard(movingCell.Piece, x, y);
+                DrawPieceOnBoard(movingCell.Piece, e.X, e.Y);
             }
         }
 
@@ -568,10 +561,6 @@ namespace FenleTro
                 // Zero-based here; GetCell gets them plus one.
                 int targetX = e.X / 50;
                 int targetY = e.Y / 50;
-
-                Bitmap tmpBitmap = image;
-                Graphics g = Graphics.FromImage(tmpBitmap);
-                g.Dispose();
 
                 // Get current cell
                 BoardCell targetCell = GetCell(targetX + 1, targetY + 1);
@@ -632,7 +621,7 @@ namespace FenleTro
 
                     // A rejected move redraws the piece on its starting cell and makes the next
                     // move skip the discard read.
-                    if (feedBack.ToString().Contains("Illegal Move"))
+                    if (feedBack.Contains("Illegal Move"))
                     {
                         ApplyCell(movingCell);
                         illegalMove = true;
@@ -667,7 +656,7 @@ namespace FenleTro
                         // a reply that captures the just-moved piece lands on the updated board.
                         string pos = movingCell.CoordX + movingCell.CoordY.ToString() + targetCell.CoordX + targetCell.CoordY.ToString();
                         MovePiece(pos);
-                        MovePiece(feedBack.ToString());
+                        MovePiece(feedBack);
                     }
                 }
                 else
