@@ -388,10 +388,18 @@ namespace FenleTro
             }
             tempG.Dispose();
 
-            // Puts the base bitmap back on screen, replacing and disposing any clone shown while
-            // dragging.
+            // Puts the base bitmap back on screen, replacing any clone shown while dragging.
+            ShowImage(image);
+        }
+
+        /// <summary>
+        /// Shows the given bitmap and disposes the drag clone it replaces; the base bitmap is kept.
+        /// </summary>
+        /// <param name="next">The bitmap to show.</param>
+        private void ShowImage(Image next)
+        {
             Image shown = picture.Image;
-            picture.Image = image;
+            picture.Image = next;
             if (shown != null && shown != image)
                 shown.Dispose();
         }
@@ -525,11 +533,7 @@ namespace FenleTro
                 g.DrawImage(pieceBitmap, x - 20, y - 20, 46, 46);
             g.Dispose();
 
-            // The clone shown before this one is disposed once it is replaced.
-            Image shown = picture.Image;
-            picture.Image = tempImage;
-            if (shown != image)
-                shown.Dispose();
+            ShowImage(tempImage);
         }
 
         /// <summary>
